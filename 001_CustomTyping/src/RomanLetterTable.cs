@@ -1,5 +1,5 @@
-using System;
 using System.Collections;
+using System.Collections.Generic;
 
 namespace CustomTyping
 {
@@ -54,16 +54,23 @@ namespace CustomTyping
 		private RomanLetterChecker ()
 		{
 			table = new Hashtable ();
+			Dictionary<string, List<string>> spellings = new Dictionary<string, List<string>> ();
 			foreach (string entry in kana_table) {
-				string[] words = entry.Split (' ');
-				string[] spellings = new string[words.Length - 1];
-				Array.Copy (words, 1, spellings, 0, spellings.Length);
-				if (words [0].Length == 2) {
+				List<string> words = new List<string> (entry.Split (' '));
+				spellings [words [0]] = words.GetRange (1, words.Count - 1);
+			}
+			foreach (KeyValuePair<string, List<string>> pair in spellings) {
+				List<string> list = new List<string> (pair.Value);
+				if (pair.Key.Length == 2) {
 					//2文字の仮名は1文字ずつ打つ綴りも受け付ける（例: きゃ = ki + xya）
-					spellings = JoinSpellings (spellings, words [0]);
+					foreach (string first in spellings [pair.Key.Substring (0, 1)]) {
+						foreach (string second in spellings [pair.Key.Substring (1, 1)]) {
+							list.Add (first + second);
+						}
+					}
 				}
-				AddEntry (words [0], spellings);
-				AddEntry (ToKatakana (words [0]), spellings);
+				AddEntry (pair.Key, list.ToArray ());
+				AddEntry (ToKatakana (pair.Key), list.ToArray ());
 			}
 			for (char c = 'a'; c <= 'z'; c++) {
 				AddEntry (c.ToString (), new string[] { c.ToString () });
@@ -77,34 +84,6 @@ namespace CustomTyping
 				AddEntry (narrow_symbols [i].ToString (), new string[] { narrow_symbols [i].ToString () });
 				AddEntry (wide_symbols [i].ToString (), new string[] { narrow_symbols [i].ToString () });
 			}
-		}
-
-		private string[] JoinSpellings (string[] spellings, string kana)
-		{
-			string[] first = GetSpellings (kana.Substring (0, 1));
-			string[] second = GetSpellings (kana.Substring (1, 1));
-			string[] joined = new string[spellings.Length + first.Length * second.Length];
-			spellings.CopyTo (joined, 0);
-			int n = spellings.Length;
-			foreach (string f in first) {
-				foreach (string s in second) {
-					joined [n++] = f + s;
-				}
-			}
-			return joined;
-		}
-
-		private string[] GetSpellings (string kana)
-		{
-			foreach (string entry in kana_table) {
-				string[] words = entry.Split (' ');
-				if (words [0].Equals (kana)) {
-					string[] spellings = new string[words.Length - 1];
-					Array.Copy (words, 1, spellings, 0, spellings.Length);
-					return spellings;
-				}
-			}
-			return new string[0];
 		}
 
 		private static string ToKatakana (string hiragana)
