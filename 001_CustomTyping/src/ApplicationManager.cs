@@ -213,7 +213,8 @@ namespace CustomTyping {
                 return false;
             }
 
-            return true;
+            /* 最初のスクリーンが無ければ読み込み失敗 */
+            return current_screen != null;
         }
 
         private bool TransitionScreen() {

@@ -46,6 +46,7 @@ namespace CustomTyping
 				// Expects "r,g,b", for example "255,0,0" for red. Fewer than three parts throws,
 				// and each part outside 0 to 255 makes FromArgb throw.
 				string[] buf = f_c.InnerText.Split(',');
+				font_color.Dispose();
 				font_color = new SolidBrush(Color.FromArgb(
 					Convert.ToInt16(buf[0]),
 					Convert.ToInt16(buf[1]),

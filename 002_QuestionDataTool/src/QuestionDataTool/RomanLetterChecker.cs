@@ -199,6 +199,7 @@ namespace CustomTyping
 			// cleared.
 			prev_check_node = CreateRomanTree (check_string);
 			if (prev_check_node == null) {
+				checking_flag = false;
 				return false;
 			}
 			checking_flag = true;
