@@ -8,7 +8,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CustomTyping.Tests {
-    /* The program's start, as Program.Main does it, from 001_CustomTyping */
+    /* The program's start, as Program.Main does it, from CustomTyping */
     public class StartedManager {
         public static readonly string AppFolder = FindAppFolder();
         internal readonly MainForm Form = new MainForm();
@@ -21,8 +21,8 @@ namespace CustomTyping.Tests {
 
         static string FindAppFolder() {
             DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            while(!File.Exists(Path.Combine(dir.FullName, "001_CustomTyping", "config.xml"))) dir = dir.Parent;
-            return Path.Combine(dir.FullName, "001_CustomTyping");
+            while(!File.Exists(Path.Combine(dir.FullName, "CustomTyping", "config.xml"))) dir = dir.Parent;
+            return Path.Combine(dir.FullName, "CustomTyping");
         }
     }
 
