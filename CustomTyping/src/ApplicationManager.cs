@@ -283,14 +283,10 @@ namespace CustomTyping {
                 }
             } else if(screen_type[path].Equals("play")) {
                 // プレイスクリーンの時は部品の設定が変化するので
-                
-                /* データファイルのディレクトリ */
-                string data_directory = (string)(((Hashtable)screen_config[path])["data_directory"]);
-
                 screen = new TypingScreen(main_form.Width, main_form.Height);
                 
                 /* 設定をファイルから読み込んで初期化 */
-                if(!((TypingScreen)(screen)).ReadSetupFile(path, (Hashtable)screen_config[path])) {
+                if(!screen.ReadSetupFile(path, (Hashtable)screen_config[path])) {
                     screen.Dispose();
                     return null;
                 }
