@@ -18,8 +18,8 @@ namespace CustomTyping {
         public bool Initialize(Form main_form) {
             try {
                 this.main_form = main_form;
-                // Throws a cast exception if no control has this name, since null is cast first;
-                // the catch then makes Initialize fail.
+                // If no control has this name, null comes back and the Paint registration below
+                // throws; the catch then makes Initialize fail.
                 main_picture_box = (PictureBox)FindControl(this.main_form, "pictureBox");
 
                 /* 子コントロールのイベントを拾う設定 */
